@@ -60,10 +60,10 @@ namespace BootstrapperUtilityApp
         public static ReturnCode ParseCMD(string[] args, ILogger logger, ref ICommandLineParser cmdParser)
         {
             ReturnCode ret = ReturnCode.SUCCESS;
-            // String.Join throws on a null args array; the catch below turns that into ERROR.
-            logger.Log(LogLevel.DEBUG, "args = " + String.Join(" ", args));
             try
             {
+                // String.Join throws on a null args array; the catch below turns that into ERROR.
+                logger.Log(LogLevel.DEBUG, "args = " + String.Join(" ", args));
                 // The file version of the running assembly is passed to the parser as the program
                 // version.
                 var fileVersionInfo = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location);
