@@ -61,7 +61,7 @@ namespace CommonUtils.OsCommandLine
 
         private CommandLineParserReturnCode Add(string id, string prototype, string desc)
         {
-            if (!m_ids.Add(id))
+            if (m_ids.Contains(id))
             {
                 return CommandLineParserReturnCode.ADD_FAILED;
             }
@@ -71,9 +71,9 @@ namespace CommonUtils.OsCommandLine
             }
             catch (ArgumentException)
             {
-                m_ids.Remove(id);
                 return CommandLineParserReturnCode.ADD_FAILED;
             }
+            m_ids.Add(id);
             return CommandLineParserReturnCode.SUCCESS;
         }
 
