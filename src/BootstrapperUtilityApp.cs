@@ -160,7 +160,7 @@ namespace BootstrapperUtilityApp
                 // substitutes through their interfaces.
                 returnCode = RunBootstrapperUtilityApp(new BootstrapperUtilityApp(
                     Logger.Instance,
-                    new FileSystem((IDirectoryInfoWrapper)new DirectoryInfoWrapper()),
+                    new FileSystem(new DirectoryInfoWrapper()),
                     new XmlDocumentWrapperProvider()),
                     cmdParser, Logger.Instance);
                 if (returnCode != ReturnCode.SUCCESS)
